@@ -371,14 +371,7 @@ namespace VideoLauncher
 
 					MediaControl mediaControl = new MediaControl();
 
-					if (File.Exists(r["coverPath"].ToString()))
-					{
-						// The cover is loaded on a thread-pool thread so large images do not hold
-						// up startup.
-						LoadImageDelegate loadImageDelegate = new LoadImageDelegate(this.LoadImage);
-						loadImageDelegate.BeginInvoke(r["coverPath"].ToString(), mediaControl, null, null, null);
-					}
-					else title.CoverFile = bitmap;
+					if (!File.Exists(r["coverPath"].ToString())) title.CoverFile = bitmap;
 					
 					if (br)
 					{
@@ -396,6 +389,15 @@ namespace VideoLauncher
 					}
 					mediaControl.Media = title;
 					pnlMedia.Controls.Add(mediaControl);
+
+					if (File.Exists(r["coverPath"].ToString()))
+					{
+						// The cover is loaded on a thread-pool thread so large images do not hold
+						// up startup. The load begins once the tile has its Media and sits in
+						// pnlMedia, so that LoadImage finds that Media and InvokeRequired is true.
+						LoadImageDelegate loadImageDelegate = new LoadImageDelegate(this.LoadImage);
+						loadImageDelegate.BeginInvoke(r["coverPath"].ToString(), mediaControl, null, null, null);
+					}
 					
 					controls++;
 			
