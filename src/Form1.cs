@@ -390,11 +390,11 @@ namespace VideoLauncher
 					mediaControl.Media = title;
 					pnlMedia.Controls.Add(mediaControl);
 
-					if (File.Exists(r["coverPath"].ToString()))
+					if (title.CoverFile == null)
 					{
-						// The cover is loaded on a thread-pool thread so large images do not hold
-						// up startup. The load begins once the tile has its Media and sits in
-						// pnlMedia, so that LoadImage finds that Media and InvokeRequired is true.
+						// The cover file exists and is loaded on a thread-pool thread so large images
+						// do not hold up startup. The load begins once the tile has its Media and sits
+						// in pnlMedia, so that LoadImage finds that Media and InvokeRequired is true.
 						LoadImageDelegate loadImageDelegate = new LoadImageDelegate(this.LoadImage);
 						loadImageDelegate.BeginInvoke(r["coverPath"].ToString(), mediaControl, null, null, null);
 					}
