@@ -41,6 +41,8 @@ namespace VideoLauncher.Tests
 		private Form1 Start()
 		{
 			message = null;
+			// Application.Exit in an earlier test leaves a quit message that would end the next modal loop at once.
+			Application.DoEvents();
 			Timer timer = new Timer();
 			timer.Interval = 200;
 			timer.Tick += delegate
