@@ -180,7 +180,13 @@ namespace VideoLauncher
 			// Drawn one pixel inside the bounds so the right and bottom edges of the 3 px pen stay
 			// visible.
 			if (_drawBorder)
-				DrawRoundRect(g, new Pen(new SolidBrush(Color.SkyBlue), 3), 0, 0, base.Width - 1, base.Height - 1, 20);
+			{
+				SolidBrush brush = new SolidBrush(Color.SkyBlue);
+				Pen pen = new Pen(brush, 3);
+				DrawRoundRect(g, pen, 0, 0, base.Width - 1, base.Height - 1, 20);
+				pen.Dispose();
+				brush.Dispose();
+			}
 		
 		}
 
@@ -234,9 +240,18 @@ namespace VideoLauncher
 
 			// The region from the full client rectangle cuts the corners off. The border is drawn
 			// one pixel smaller so it lies inside that region.
-			objPath.AddPath(DrawRoundRect(new System.Drawing.Pen(new System.Drawing.SolidBrush(System.Drawing.Color.Black), (float)(1)), 0, 0, rc.Width, rc.Height, 10), true);
-			DrawRoundRect(e.Graphics, new System.Drawing.Pen(new System.Drawing.SolidBrush(System.Drawing.Color.Black), (float)(3)),0,0,rc.Width-1,rc.Height-1,10);
+			System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
+			System.Drawing.Pen thinPen = new System.Drawing.Pen(brush, (float)(1));
+			System.Drawing.Pen borderPen = new System.Drawing.Pen(brush, (float)(3));
+			System.Drawing.Drawing2D.GraphicsPath roundPath = DrawRoundRect(thinPen, 0, 0, rc.Width, rc.Height, 10);
+			objPath.AddPath(roundPath, true);
+			DrawRoundRect(e.Graphics, borderPen,0,0,rc.Width-1,rc.Height-1,10);
 			picBox.Region =new System.Drawing.Region(objPath);
+			roundPath.Dispose();
+			borderPen.Dispose();
+			thinPen.Dispose();
+			brush.Dispose();
+			objPath.Dispose();
 
 		}
 
