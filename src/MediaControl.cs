@@ -241,8 +241,8 @@ namespace VideoLauncher
 			// The region from the full client rectangle cuts the corners off. The border is drawn
 			// one pixel smaller so it lies inside that region.
 			System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
-			System.Drawing.Pen thinPen = new System.Drawing.Pen(brush, (float)(1));
-			System.Drawing.Pen borderPen = new System.Drawing.Pen(brush, (float)(3));
+			System.Drawing.Pen thinPen = new System.Drawing.Pen(brush, 1);
+			System.Drawing.Pen borderPen = new System.Drawing.Pen(brush, 3);
 			System.Drawing.Drawing2D.GraphicsPath roundPath = DrawRoundRect(thinPen, 0, 0, rc.Width, rc.Height, 10);
 			objPath.AddPath(roundPath, true);
 			DrawRoundRect(e.Graphics, borderPen,0,0,rc.Width-1,rc.Height-1,10);
