@@ -18,7 +18,7 @@ namespace VideoLauncher
 	public class Form1 : Form
 	{
 		public Options opt;
-		private string vData;
+		private string fullScreenValue;
 		private System.Windows.Forms.Button btnList;
 		private System.Windows.Forms.Panel pnlListing;
 		private System.Windows.Forms.Panel pnlTitle;
@@ -183,13 +183,12 @@ namespace VideoLauncher
 				return;
 			}
                 
-			string vData2 = ds.Tables[0].Rows[0]["title"].ToString();
-			lblTitle.Text = vData2;
+			lblTitle.Text = ds.Tables[0].Rows[0]["title"].ToString();
 			lblTitle.Font = new System.Drawing.Font("Arial",16,System.Drawing.FontStyle.Bold);
 
-			vData = ds.Tables[0].Rows[0]["fullscreen"].ToString();
+			fullScreenValue = ds.Tables[0].Rows[0]["fullscreen"].ToString();
 			// Only the exact text "1" turns full screen on. Any other value keeps windowed mode.
-			if (vData == "1") opt.FullScreen = true;
+			if (fullScreenValue == "1") opt.FullScreen = true;
 			
 			
 			
@@ -271,9 +270,9 @@ namespace VideoLauncher
 			{
 				bool isOkFileExtension = false;
 				FileInfo fileInfo = new FileInfo(moviePath);
-				foreach (string arrayOfExtension in this._arrayOfExtensions)
+				foreach (string extension in this._arrayOfExtensions)
 				{	
-					if (fileInfo.Extension.ToLower() == arrayOfExtension.ToLower()) 
+					if (fileInfo.Extension.ToLower() == extension.ToLower()) 
 					{
 						isOkFileExtension = true;
 						break;
